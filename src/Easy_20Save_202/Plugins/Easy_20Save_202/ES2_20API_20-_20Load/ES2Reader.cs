@@ -112,9 +112,9 @@ public abstract class ES2Reader : IDisposable
 	public Dictionary<TKey, TValue> ReadDictionary<TKey, TValue>(string tag)
 	{
 		ES2Type keyType = ES2TypeManager.GetES2Type(typeof(TKey));
-		ES2Type type = ES2TypeManager.GetES2Type(typeof(TValue));
-		this.formatReader.ReadHeader(ES2Keys.KeysFromES2Type(keyType, type, ES2Keys.Key.TypeDictionary), tag);
-		return this.formatReader.ReadDictionary<TKey, TValue>(keyType, type);
+		ES2Type valueType = ES2TypeManager.GetES2Type(typeof(TValue));
+		this.formatReader.ReadHeader(ES2Keys.KeysFromES2Type(keyType, valueType, ES2Keys.Key.TypeDictionary), tag);
+		return this.formatReader.ReadDictionary<TKey, TValue>(keyType, valueType);
 	}
 
 	public List<T> ReadList<T>(string tag)

@@ -63,73 +63,73 @@ public abstract class ES2Writer : IDisposable
 
 	public void Write<T>(T param, string tag)
 	{
-		ES2Type eS2Type = ES2TypeManager.GetES2Type(param.GetType());
-		this.formatWriter.WriteHeader(tag, ES2Keys.KeysFromES2Type(eS2Type));
-		this.formatWriter.Write<T>(param, eS2Type);
+		ES2Type type = ES2TypeManager.GetES2Type(param.GetType());
+		this.formatWriter.WriteHeader(tag, ES2Keys.KeysFromES2Type(type));
+		this.formatWriter.Write<T>(param, type);
 		this.formatWriter.WriteTerminator();
 		this.formatWriter.WriteLength();
 	}
 
 	public void Write<T>(T[] param, string tag)
 	{
-		ES2Type eS2Type = ES2TypeManager.GetES2Type(param.GetType().GetElementType());
-		this.formatWriter.WriteHeader(tag, ES2Keys.KeysFromES2Type(eS2Type, ES2Keys.Key.TypeArray));
-		this.formatWriter.Write<T>(param, eS2Type);
+		ES2Type type = ES2TypeManager.GetES2Type(param.GetType().GetElementType());
+		this.formatWriter.WriteHeader(tag, ES2Keys.KeysFromES2Type(type, ES2Keys.Key.TypeArray));
+		this.formatWriter.Write<T>(param, type);
 		this.formatWriter.WriteTerminator();
 		this.formatWriter.WriteLength();
 	}
 
 	public void Write<T>(T[,] param, string tag)
 	{
-		ES2Type eS2Type = ES2TypeManager.GetES2Type(param.GetType().GetElementType());
-		this.formatWriter.WriteHeader(tag, ES2Keys.KeysFromES2Type(eS2Type, ES2Keys.Key.TypeArray));
-		this.formatWriter.Write<T>(param, eS2Type);
+		ES2Type type = ES2TypeManager.GetES2Type(param.GetType().GetElementType());
+		this.formatWriter.WriteHeader(tag, ES2Keys.KeysFromES2Type(type, ES2Keys.Key.TypeArray));
+		this.formatWriter.Write<T>(param, type);
 		this.formatWriter.WriteTerminator();
 		this.formatWriter.WriteLength();
 	}
 
 	public void Write<TKey, TValue>(Dictionary<TKey, TValue> param, string tag)
 	{
-		ES2Type eS2Type = ES2TypeManager.GetES2Type(typeof(TKey));
-		ES2Type eS2Type2 = ES2TypeManager.GetES2Type(typeof(TValue));
-		this.formatWriter.WriteHeader(tag, ES2Keys.KeysFromES2Type(eS2Type, eS2Type2, ES2Keys.Key.TypeDictionary));
-		this.formatWriter.Write<TKey, TValue>(param, eS2Type, eS2Type2);
+		ES2Type keyType = ES2TypeManager.GetES2Type(typeof(TKey));
+		ES2Type valueType = ES2TypeManager.GetES2Type(typeof(TValue));
+		this.formatWriter.WriteHeader(tag, ES2Keys.KeysFromES2Type(keyType, valueType, ES2Keys.Key.TypeDictionary));
+		this.formatWriter.Write<TKey, TValue>(param, keyType, valueType);
 		this.formatWriter.WriteTerminator();
 		this.formatWriter.WriteLength();
 	}
 
 	public void Write<T>(List<T> param, string tag)
 	{
-		ES2Type eS2Type = ES2TypeManager.GetES2Type(typeof(T));
-		this.formatWriter.WriteHeader(tag, ES2Keys.KeysFromES2Type(eS2Type, ES2Keys.Key.TypeList));
-		this.formatWriter.Write<T>(param, eS2Type);
+		ES2Type type = ES2TypeManager.GetES2Type(typeof(T));
+		this.formatWriter.WriteHeader(tag, ES2Keys.KeysFromES2Type(type, ES2Keys.Key.TypeList));
+		this.formatWriter.Write<T>(param, type);
 		this.formatWriter.WriteTerminator();
 		this.formatWriter.WriteLength();
 	}
 
 	public void Write<T>(HashSet<T> param, string tag)
 	{
-		ES2Type eS2Type = ES2TypeManager.GetES2Type(typeof(T));
-		this.formatWriter.WriteHeader(tag, ES2Keys.KeysFromES2Type(eS2Type, ES2Keys.Key.TypeHashSet));
-		this.formatWriter.Write<T>(param, eS2Type);
+		ES2Type type = ES2TypeManager.GetES2Type(typeof(T));
+		this.formatWriter.WriteHeader(tag, ES2Keys.KeysFromES2Type(type, ES2Keys.Key.TypeHashSet));
+		this.formatWriter.Write<T>(param, type);
 		this.formatWriter.WriteTerminator();
 		this.formatWriter.WriteLength();
 	}
 
 	public void Write<T>(Queue<T> param, string tag)
 	{
-		ES2Type eS2Type = ES2TypeManager.GetES2Type(typeof(T));
-		this.formatWriter.WriteHeader(tag, ES2Keys.KeysFromES2Type(eS2Type, ES2Keys.Key.TypeQueue));
-		this.formatWriter.Write<T>(param, eS2Type);
+		ES2Type type = ES2TypeManager.GetES2Type(typeof(T));
+		this.formatWriter.WriteHeader(tag, ES2Keys.KeysFromES2Type(type, ES2Keys.Key.TypeQueue));
+		this.formatWriter.Write<T>(param, type);
 		this.formatWriter.WriteTerminator();
 		this.formatWriter.WriteLength();
 	}
 
 	public void Write<T>(Stack<T> param, string tag)
 	{
-		ES2Type eS2Type = ES2TypeManager.GetES2Type(typeof(T));
-		this.formatWriter.WriteHeader(tag, ES2Keys.KeysFromES2Type(eS2Type, ES2Keys.Key.TypeStack));
-		this.formatWriter.Write<T>(param, eS2Type);
+		ES2Type type = ES2TypeManager.GetES2Type(typeof(T));
+		this.formatWriter.WriteHeader(tag, ES2Keys.KeysFromES2Type(type, ES2Keys.Key.TypeStack));
+		this.formatWriter.Write<T>(param, type);
 		this.formatWriter.WriteTerminator();
 		this.formatWriter.WriteLength();
 	}
@@ -164,7 +164,7 @@ public abstract class ES2Writer : IDisposable
 
 	protected abstract bool MayRequireOverwrite();
 
-	[EditorBrowsableAttribute(EditorBrowsableState.Never)]
+	[EditorBrowsable(EditorBrowsableState.Never)]
 	protected virtual Stream CreateStorageStream()
 	{
 		return new MemoryStream();
@@ -196,28 +196,23 @@ public abstract class ES2Writer : IDisposable
 
 	public bool Rename(string oldTag, string newTag)
 	{
-		bool result;
-		using (ES2Reader eS2Reader = ES2Reader.Create(this.settings))
+		using (ES2Reader reader = ES2Reader.Create(this.settings))
 		{
-			result = eS2Reader.RenameTag(oldTag, newTag, this.formatWriter);
+			return reader.RenameTag(oldTag, newTag, this.formatWriter);
 		}
-		return result;
 	}
 
 	public bool Delete(string tag)
 	{
-		bool result;
-		using (ES2Reader eS2Reader = ES2Reader.Create(this.settings))
+		using (ES2Reader reader = ES2Reader.Create(this.settings))
 		{
-			result = eS2Reader.DeleteTag(tag, this.formatWriter);
+			return reader.DeleteTag(tag, this.formatWriter);
 		}
-		return result;
 	}
 
 	public bool Delete(string tag, Stream stream)
 	{
-		ES2FormatReader eS2FormatReader = ES2FormatReader.Create(this.settings, stream);
-		return eS2FormatReader.DeleteTag(tag, this.formatWriter);
+		return ES2FormatReader.Create(this.settings, stream).DeleteTag(tag, this.formatWriter);
 	}
 
 	public bool Delete()

@@ -29,9 +29,8 @@ public abstract class ES2Type
 	#region Instantiation
 	public static T GetOrCreate<T>() where T : Component
 	{
-		T t;
 		var gameObject = new GameObject();
-		t = gameObject.GetComponent<T>();
+		T t = gameObject.GetComponent<T>();
 		if (t == null)
 		{
 			t = gameObject.AddComponent<T>();
