@@ -3,7 +3,7 @@ using UnityEngine;
 
 internal sealed class ES2FileReader : ES2Reader
 {
-	#region 'CreateData' methods.
+	#region 'Create' methods.
 
 	public ES2FileReader(ES2Settings settings)
 	{

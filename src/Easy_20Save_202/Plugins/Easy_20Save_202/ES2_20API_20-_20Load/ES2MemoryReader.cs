@@ -3,7 +3,7 @@ using UnityEngine;
 
 public sealed class ES2MemoryReader : ES2Reader
 {
-	#region 'CreateData' methods.
+	#region 'Create' methods.
 
 	public ES2MemoryReader(byte[] bytes)
 	{

@@ -4,7 +4,7 @@ using UnityEngine;
 
 internal sealed class ES2PlayerPrefsReader : ES2Reader
 {
-	#region 'CreateData' methods.
+	#region 'Create' methods.
 
 	public ES2PlayerPrefsReader(ES2Settings settings)
 	{

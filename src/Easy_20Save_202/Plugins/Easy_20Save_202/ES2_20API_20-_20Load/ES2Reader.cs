@@ -172,7 +172,7 @@ public abstract class ES2Reader : IDisposable
 		return this.formatReader.DeleteTag(tag, formatWriter);
 	}
 
-	#region 'CreateData' methods.
+	#region 'Create' methods.
 
 	public static ES2Reader Create(string identifier)
 	{

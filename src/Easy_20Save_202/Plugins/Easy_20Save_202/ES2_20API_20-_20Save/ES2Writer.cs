@@ -220,7 +220,7 @@ public abstract class ES2Writer : IDisposable
 		return this.Delete(this.settings.tag);
 	}
 
-	#region 'CreateData' static methods.
+	#region 'Create' static methods.
 
 	public static ES2Writer Create(string identifier)
 	{
